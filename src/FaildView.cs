@@ -1,0 +1,58 @@
+using FairyGUI;
+using FUIFramework;
+using UnityEngine;
+using Util;
+public class FaildView : UiBase
+{
+    public override string WinName => "FaildView";
+
+    public override string PanelName => "MainPanel";
+
+    protected override void OnInit()
+    {
+        base.OnInit();
+        UiObjs["btnAgain"].asButton.onClick.Add(OnAgain);
+        UiObjs["btnResurgence"].asButton.onClick.Add(OnResurgence);
+    }
+
+    void OnResurgence()
+    {
+        // The revive runs only from the rewarded video callback; closing the video does nothing.
+        Util.Singleton<AdControl>.Instance.ShowRwAd("level_fail_video", () => {
+            Singleton<MyGameManager>.Instance.Resurgence();
+            Hind();
+
+        });
+        
+    }
+    void OnAgain()
+    {
+        Singleton<MyGameManager>.Instance.ReStart();
+        Hind();
+    }
+
+    void Hind()
+    {
+        HideImmediately();
+        HintAD();
+    }
+    protected override void OnShown()
+    {
+        base.OnShown();
+        // Retry stays hidden and only appears once its three-second fade ends, steering toward
+        // revive first.
+        UiObjs["btnAgain"].asButton.visible = false;
+        UiObjs["btnAgain"].asButton.TweenFade(1, 3).OnComplete(() => UiObjs["btnAgain"].asButton.visible = true);
+        ShowAD();
+    }
+    void ShowAD()
+    {
+        // Shown on open and hidden on every close path through Hind.
+        Util.Singleton<AdControl>.Instance.ShowMessageAd();
+    }
+    void HintAD()
+    {
+
+        Util.Singleton<AdControl>.Instance.HideMessageAd();
+    }
+}
