@@ -181,7 +181,7 @@ public class MyDrawing : MonoBehaviour
                     }
                     else
                     {
-                        line.points3[line.points3.Count - 1] = hit.normal * 0.05f + (Vector3)hit.point;
+                        line.points3[line.points3.Count - 1] = (Vector3)(hit.normal * 0.05f) + (Vector3)hit.point;
                     }
                     
                     // A new free end is appended, so the bend becomes fixed.

@@ -10,7 +10,7 @@ public class MyGameManager : Singleton<MyGameManager>
     private Transform levelParent;
     public Transform currLevelObj;
 
-    private int leve=0;
+    private int leve = Singleton<MyGameInfo>.Instance.leve;
     private bool isSum=false;
    
     //初始小人
@@ -377,11 +377,11 @@ public class MyGameManager : Singleton<MyGameManager>
     {
         for (int i = 0; i < originMen.Count; i++)
         {
-            originMen[i].SetSkin();
+            originMen[i].SetSkin(0);
         }
         for (int i = 0; i < levelMen.Count; i++)
         {
-            levelMen[i].SetSkin();
+            levelMen[i].SetSkin(0);
         }
     }
 }

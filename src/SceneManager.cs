@@ -3,7 +3,7 @@ using UnityEngine.SceneManagement;
 using Util;
 using DG.Tweening;
 
-public class SceneManager : Singleton<SceneManager>
+public class SceneManager : Util.Singleton<SceneManager>
 {
     /// <summary>
     /// Read-only to callers; Init sets it to 0 and nothing shown changes it afterwards.

@@ -1,0 +1,31 @@
+using System;
+using System.Collections.Generic;
+using FairyGUI;
+
+namespace FUIFramework
+{
+    /// <summary>
+    /// Makes each window (the UiBase subclass named like it) once and shows it.
+    /// </summary>
+    public class UiManager : Singleton<UiManager>
+    {
+        readonly Dictionary<string, UiBase> wins = new Dictionary<string, UiBase>();
+        GRoot root;
+
+        public UiBase ShowWind(string name)
+        {
+            // Windows made for an earlier GRoot are dropped.
+            if (root != GRoot.inst)
+            {
+                wins.Clear();
+                root = GRoot.inst;
+            }
+            if (!wins.TryGetValue(name, out UiBase win))
+            {
+                wins[name] = win = (UiBase)Activator.CreateInstance(Type.GetType(name));
+            }
+            win.Show();
+            return win;
+        }
+    }
+}

@@ -1,0 +1,5 @@
+public enum Form
+{
+    circle,
+    polygon
+}

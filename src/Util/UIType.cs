@@ -1,0 +1,8 @@
+namespace Util
+{
+    public enum UIType
+    {
+        Normal,
+        PopUp
+    }
+}
