@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 namespace PolyNav
 {
@@ -35,10 +34,9 @@ namespace PolyNav
 
         const float E = 1e-3f;
         PolyMap customMap;
-        Shape outline;                // where paths must stay inside, if any
-        List<Shape> holes;            // where paths must not go
-        List<Vector2> nodes;          // free corners of both
-        bool[,] seen;                 // which corners see each other
+        List<Shape> shapes;   // grown obstacles, and the shrunk outline if any
+        List<Vector2> nodes;  // their free corners
+        bool[,] seen;         // which corners see each other
 
         static PolyNav2D()
         {
@@ -58,24 +56,23 @@ namespace PolyNav
         // Takes the obstacles anew and rebuilds the graph.
         public void UpdataRegenerate()
         {
-            outline = null;
-            holes = new List<Shape>();
+            shapes = new List<Shape>();
             if (customMap != null)
             {
-                if (customMap.masterPolygon != null) outline = new Shape(Grow(customMap.masterPolygon.points, -inflateRadius));
-                foreach (Polygon p in customMap.obstaclePolygons) holes.Add(new Shape(Grow(p.points, inflateRadius)));
+                if (customMap.masterPolygon != null) shapes.Add(new Shape(Grow(customMap.masterPolygon.points, -inflateRadius), -1));
+                foreach (Polygon p in customMap.obstaclePolygons) shapes.Add(new Shape(Grow(p.points, inflateRadius), 1));
             }
             else
             {
-                foreach (Collider2D c in Object.FindObjectsOfType<Collider2D>())
+                foreach (Collider2D c in FindObjectsOfType<Collider2D>())
                 {
                     if (c.enabled && !c.isTrigger && !(c is EdgeCollider2D) && (obstacleMask & 1 << c.gameObject.layer) != 0 && c.GetWorldShape().Length > 2)
                     {
-                        holes.Add(new Shape(Grow(c.GetWorldShape(), inflateRadius)));
+                        shapes.Add(new Shape(Grow(c.GetWorldShape(), inflateRadius), 1));
                     }
                 }
             }
-            nodes = holes.Append(outline).Where(h => h != null).SelectMany(h => h.p).Where(p => !Blocked(p, null)).ToList();
+            nodes = shapes.SelectMany(h => h.p).Where(p => !Blocked(p, null)).ToList();
             seen = new bool[nodes.Count, nodes.Count];
             for (int i = 0; i < nodes.Count; i++)
             {
@@ -90,21 +87,18 @@ namespace PolyNav
             callback(Path(start, end));
         }
 
+        // Dijkstra over the corners; node n is the end.
         Vector2[] Path(Vector2 s, Vector2 e)
         {
             if (Blocked(e, null)) return null;
-            // A start inside a polygon only has to get out of it: that polygon doesn't count for the first leg.
-            var skip = holes.Append(outline).Where(p => p != null && Blocked(s, p)).ToList();
+            // A start inside a shape only has to get out of it: that shape doesn't count for the first leg.
+            List<Shape> skip = shapes.Where(h => Blocked(s, h)).ToList();
             if (Clear(s, e, skip)) return new[] { s, e };
             int n = nodes.Count;
             var dist = new float[n + 1];
-            var prev = new int[n + 1];
+            var prev = Enumerable.Repeat(-1, n + 1).ToArray();
             var done = new bool[n + 1];
-            for (int i = 0; i <= n; i++)
-            {
-                dist[i] = i < n && Clear(s, nodes[i], skip) ? (nodes[i] - s).magnitude : float.PositiveInfinity;
-                prev[i] = -1;
-            }
+            for (int i = 0; i <= n; i++) dist[i] = i < n && Clear(s, nodes[i], skip) ? (nodes[i] - s).magnitude : float.PositiveInfinity;
             while (true)
             {
                 int u = -1;
@@ -125,30 +119,25 @@ namespace PolyNav
             }
             var path = new List<Vector2> { e };
             for (int i = prev[n]; i >= 0; i = prev[i]) path.Insert(0, nodes[i]);
-            path.Insert(0, s);
-            return path.ToArray();
+            return path.Prepend(s).ToArray();
         }
 
-        // Inside an obstacle, or outside the outline (only = that polygon alone).
+        // Inside an obstacle or outside the outline (only: that shape alone).
         bool Blocked(Vector2 p, Shape only)
         {
-            foreach (Shape h in holes) if ((only == null || only == h) && Side(h.p, p) > 0) return true;
-            return outline != null && (only == null || only == outline) && Side(outline.p, p) < 0;
+            return shapes.Any(h => (only == null || only == h) && Side(h.p, p) == h.side);
         }
 
         // A segment may touch or run along borders, but not cross an obstacle's inside or leave the outline.
         bool Clear(Vector2 a, Vector2 b, List<Shape> skip)
         {
-            Vector2 lo = Min(a, b), hi = Max(a, b);
-            foreach (Shape h in holes)
+            foreach (Shape h in shapes)
             {
-                bool apart = lo.x > h.hi.x + E || lo.y > h.hi.y + E || hi.x < h.lo.x - E || hi.y < h.lo.y - E;
-                if (!apart && (skip == null || !skip.Contains(h)) && Cuts(h.p, a, b, 1)) return false;
+                bool apart = h.side > 0 && (Mathf.Min(a.x, b.x) > h.hi.x || Mathf.Min(a.y, b.y) > h.hi.y || Mathf.Max(a.x, b.x) < h.lo.x || Mathf.Max(a.y, b.y) < h.lo.y);
+                if (!apart && (skip == null || !skip.Contains(h)) && Cuts(h.p, a, b, h.side)) return false;
             }
-            return outline == null || (skip != null && skip.Contains(outline)) || !Cuts(outline.p, a, b, -1);
+            return true;
         }
-
-        static readonly List<float> cut = new List<float>();
 
         // Splits a-b where it meets the polygon and tests the middle of each piece against the side given.
         static bool Cuts(Vector2[] q, Vector2 a, Vector2 b, int side)
@@ -156,10 +145,7 @@ namespace PolyNav
             Vector2 d = b - a;
             float dd = d.sqrMagnitude;
             if (dd < 1e-12f) return false;
-            var ts = cut;
-            ts.Clear();
-            ts.Add(0);
-            ts.Add(1);
+            var ts = new List<float> { 0, 1 };
             for (int i = 0, j = q.Length - 1; i < q.Length; j = i++)
             {
                 Vector2 f = q[i] - q[j], w = q[j] - a;
@@ -200,23 +186,19 @@ namespace PolyNav
         }
 
         static float Cross(Vector2 a, Vector2 b) { return a.x * b.y - a.y * b.x; }
-        static Vector2 Min(Vector2 a, Vector2 b) { return new Vector2(Mathf.Min(a.x, b.x), Mathf.Min(a.y, b.y)); }
-        static Vector2 Max(Vector2 a, Vector2 b) { return new Vector2(Mathf.Max(a.x, b.x), Mathf.Max(a.y, b.y)); }
 
+        // A polygon with its bounds (grown by E); side: 1 = keep out, -1 = keep in.
         class Shape
         {
             public Vector2[] p;
             public Vector2 lo, hi;
+            public int side;
 
-            public Shape(Vector2[] p)
+            public Shape(Vector2[] p, int side)
             {
-                this.p = p;
-                lo = hi = p[0];
-                foreach (Vector2 v in p)
-                {
-                    lo = Min(lo, v);
-                    hi = Max(hi, v);
-                }
+                (this.p, this.side) = (p, side);
+                lo = new Vector2(p.Min(v => v.x) - E, p.Min(v => v.y) - E);
+                hi = new Vector2(p.Max(v => v.x) + E, p.Max(v => v.y) + E);
             }
         }
 
@@ -237,11 +219,7 @@ namespace PolyNav
         }
 
         // Outward normal of edge a-b on a counterclockwise polygon.
-        static Vector2 Normal(Vector2 a, Vector2 b)
-        {
-            Vector2 d = (b - a).normalized;
-            return new Vector2(d.y, -d.x);
-        }
+        static Vector2 Normal(Vector2 a, Vector2 b) { return new Vector2(b.y - a.y, a.x - b.x).normalized; }
     }
 
     // Walks to a destination along PolyNav2D.current's path at maxSpeed.
@@ -274,11 +252,9 @@ namespace PolyNav
                 OnDestinationInvalid?.Invoke();
             }
             if (path == null) return;
-            Vector2 pos = transform.position, d = path[next] - pos;
-            float step = maxSpeed * Time.deltaTime, m = d.magnitude;
-            bool there = m <= step;
-            pos = there ? path[next] : pos + d / m * step;
-            transform.position = new Vector3(pos.x, pos.y, transform.position.z);
+            Vector3 pos = transform.position, d = (Vector3)path[next] - new Vector3(pos.x, pos.y);
+            bool there = d.magnitude <= maxSpeed * Time.deltaTime;
+            transform.position = there ? new Vector3(path[next].x, path[next].y, pos.z) : pos + d.normalized * maxSpeed * Time.deltaTime;
             if (there && ++next == path.Length)
             {
                 path = null;
