@@ -15,6 +15,15 @@ public abstract class GameTest : IDisposable
 
     protected GameTest()
     {
+        PlayerPrefs.File = Path.Combine(Path.GetTempPath(), "rope-tests", "prefs.txt");
+        PlayerPrefs.DeleteAll();
+        Clean();
+        Console.SetOut(log);
+    }
+
+    // A clean engine and fresh singletons; the saves stay, as on a relaunch.
+    protected static void Clean()
+    {
         Engine.Reset();
         foreach (Type t in typeof(MyGameInfo).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
         {
@@ -23,9 +32,6 @@ public abstract class GameTest : IDisposable
                 if (b.IsGenericType && b.Name.StartsWith("Singleton")) b.GetField("_instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)?.SetValue(null, null);
             }
         }
-        PlayerPrefs.File = Path.Combine(Path.GetTempPath(), "rope-tests", "prefs.txt");
-        PlayerPrefs.DeleteAll();
-        Console.SetOut(log);
     }
 
     public void Dispose()
@@ -42,6 +48,12 @@ public abstract class GameTest : IDisposable
     {
         Host.Start();
         Host.Wait(1.2f);
+    }
+
+    protected static void Relaunch()
+    {
+        Clean();
+        StartGame();
     }
 
     // Drags the rope's head from Origin into Home around level 1's barrier and lets go.

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using FairyGUI;
 
 namespace FUIFramework
 {
@@ -10,16 +9,9 @@ namespace FUIFramework
     public class UiManager : Singleton<UiManager>
     {
         readonly Dictionary<string, UiBase> wins = new Dictionary<string, UiBase>();
-        GRoot root;
 
         public UiBase ShowWind(string name)
         {
-            // Windows made for an earlier GRoot are dropped.
-            if (root != GRoot.inst)
-            {
-                wins.Clear();
-                root = GRoot.inst;
-            }
             if (!wins.TryGetValue(name, out UiBase win))
             {
                 wins[name] = win = (UiBase)Activator.CreateInstance(Type.GetType(name));
