@@ -15,9 +15,9 @@ public abstract class GameTest : IDisposable
 
     protected GameTest()
     {
+        Clean();
         PlayerPrefs.File = Path.Combine(Path.GetTempPath(), "rope-tests", "prefs.txt");
         PlayerPrefs.DeleteAll();
-        Clean();
         Console.SetOut(log);
     }
 
