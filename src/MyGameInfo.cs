@@ -30,9 +30,9 @@ public class MyGameInfo : Singleton<MyGameInfo>
         {
             PlayerPrefs.SetInt("boxKey", 0);
         }
-        if (!PlayerPrefs.HasKey("skinProgress"))
+        if (!PlayerPrefs.HasKey("currSkinProgress"))
         {
-             PlayerPrefs.SetInt("skinProgress", 0);
+             PlayerPrefs.SetInt("currSkinProgress", 0);
         }
         // Level 1 is always unlocked on every launch.
         PlayerPrefs.SetInt("lock" + 1, 1);
