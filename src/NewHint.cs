@@ -56,6 +56,7 @@ public class NewHint : MonoBehaviour
     private void OnDestroy()
     {
         MyGameManager.Instance.line.StartDraw -= Line_StartDraw;
+        MyGameManager.Instance.line.StartGoOn -= Line_StartGoOn;
         VectorLine.Destroy(ref line);
     }
 }
