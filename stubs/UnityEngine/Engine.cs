@@ -93,18 +93,15 @@ namespace UnityEngine
             {
                 if (b.started && Object.Alive(b) && b.isActiveAndEnabled) Invoke(b, "Update", null);
             }
+            // Destroys wait for the end of the Update loop, so physics no longer sees what Update destroyed.
+            DestroyDue();
             Physics2D.Step(dt);
             foreach (Coroutine co in coroutines.ToArray())
             {
                 if (!co.done && frameCount >= co.resumeFrame && Time.now + 1e-5 >= co.waitUntil) Advance(co);
             }
             coroutines.RemoveAll(c => c.done);
-
-            foreach (var d in destroyQueue.Where(d => d.Value <= Time.now + 1e-5).ToList())
-            {
-                destroyQueue.Remove(d);
-                DestroyNow(d.Key);
-            }
+            DestroyDue();
             if (pendingScene != null)
             {
                 string name = pendingScene;
@@ -113,6 +110,15 @@ namespace UnityEngine
                 if (pendingOperation != null) pendingOperation.isDone = true;
             }
             Input.keys.Clear();
+        }
+
+        static void DestroyDue()
+        {
+            foreach (var d in destroyQueue.Where(d => d.Value <= Time.now + 1e-5).ToList())
+            {
+                destroyQueue.Remove(d);
+                DestroyNow(d.Key);
+            }
         }
 
         static void MouseDrag()
