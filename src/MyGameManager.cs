@@ -355,7 +355,7 @@ public class MyGameManager : Singleton<MyGameManager>
         }
         // The extra-character loop runs only if the old config had extras; otherwise the list is
         // just cleared.
-        if(currLevelConfig.levelNumber>0)
+        if(currLevelConfig?.levelNumber>0)
         for (int i = 0; i < levelMen.Count; i++)
         {
             if (levelMen[i].isOnLine)

@@ -9,6 +9,12 @@ namespace Vectrosity
 
     public enum Joins { Fill, Weld }
 
+    // On the line's object, as in Vectrosity: it holds the line.
+    public class VectorObject2D : MonoBehaviour
+    {
+        public VectorLine vectorLine;
+    }
+
     public class VectorLine
     {
         public List<Vector3> points3;
@@ -28,12 +34,14 @@ namespace Vectrosity
             points3 = points;
             texture = tex;
             go = new GameObject(name, typeof(RectTransform));
+            go.AddComponent<VectorObject2D>().vectorLine = this;
         }
 
         public VectorLine(string name, List<Vector2> points, float width, LineType type = LineType.Continuous, Joins joins = Joins.Fill)
         {
             points2 = points;
             go = new GameObject(name, typeof(RectTransform));
+            go.AddComponent<VectorObject2D>().vectorLine = this;
         }
 
         public RectTransform rectTransform
