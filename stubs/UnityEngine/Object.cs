@@ -162,7 +162,6 @@ namespace UnityEngine
 
         public Component GetComponent(Type t) { return components.FirstOrDefault(c => t.IsInstanceOfType(c) && !c.destroyed); }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-        public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
 
         public T GetComponentInChildren<T>()
         {
@@ -260,11 +259,6 @@ namespace UnityEngine
             Engine.coroutines.Add(co);
             Engine.Advance(co);
             return co;
-        }
-
-        public void StopAllCoroutines()
-        {
-            foreach (Coroutine co in Engine.coroutines) if (co.owner == (object)this) co.done = true;
         }
     }
 
