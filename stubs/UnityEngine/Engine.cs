@@ -240,7 +240,7 @@ namespace UnityEngine
         {
             bool now = go.activeInHierarchy;
             if (!go.inScene || was == now) return;
-            foreach (GameObject g in Tree(go).Where(g => g.activeSelf).ToList())
+            foreach (GameObject g in Tree(go).Where(g => g == go || g.activeSelf).ToList())
             {
                 foreach (Component c in g.components.ToArray())
                 {
