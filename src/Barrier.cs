@@ -51,7 +51,7 @@ public class Barrier : MonoBehaviour
 
             for (int i = 0; i < points.Length; i++)
             {
-                // Scale is applied once here; GetPoint adds only the position to these vertices.
+                // Scale is applied once here; GetPoint adds the rotation and the position to these vertices.
                 points[i] = new Vector2(points[i].x * transform.localScale.x, points[i].y * transform.localScale.y);
             }
         }
@@ -77,7 +77,7 @@ public class Barrier : MonoBehaviour
 
             for (int i = 0; i < points.Length; i++)
             {
-                float distance = Vector2.Distance(points[i] + (Vector2)transform.position, p);
+                float distance = Vector2.Distance((Vector2)(transform.rotation * points[i]) + (Vector2)transform.position, p);
                 if (max > distance)
                 {
                     max = distance;
@@ -86,7 +86,7 @@ public class Barrier : MonoBehaviour
             }
 
             //获得顶点，并加上法向量方向的修正量
-            Vector2 point = points[index] + (Vector2)transform.position + nom * 0.05f;
+            Vector2 point = (Vector2)(transform.rotation * points[index]) + (Vector2)transform.position + nom * 0.05f;
 
             hitP = p2;
             rightTangent = point;

@@ -5,6 +5,7 @@ using DG.Tweening;
 public class Diamond : MonoBehaviour
 {
     Vector2 pos;
+    bool isGot;
 
     // Start is called before the first frame update
     void Start()
@@ -14,8 +15,9 @@ public class Diamond : MonoBehaviour
 
     void OnTriggerEnter2D(Collider2D collision)
     {
-        if (collision.tag == "Men")
+        if (collision.tag == "Men" && !isGot)
         {
+            isGot = true;
             // Flies to 0.3 units below DiamondPos over one second, then the gem is destroyed.
             transform.DOMove(Singleton<MyGameManager>.Instance.DiamondPos + new Vector2(0, -0.3f), 1).OnComplete(() => 
             {

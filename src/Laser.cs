@@ -172,7 +172,7 @@ public class Laser : MonoBehaviour
         }
     }
 
-    private void OnDisable()
+    private void OnDestroy()
     {
         // The Vectrosity line is not owned by this object's hierarchy, so it has to be destroyed
         // explicitly.

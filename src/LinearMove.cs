@@ -23,8 +23,8 @@ public class LinearMove : MonoBehaviour
     private IEnumerator Move()
     {
         yield return new WaitForSeconds(dalay);
-        // The target is passed as a world position, not an offset from the start. The tween time
+        // The target is distance along transform.right from the object's start. The tween time
         // is moveSpeed / 5, so a larger value moves slower.
-        tagObj.DOMove(transform.right * distance, moveSpeed / 5f, false).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.Linear);
+        tagObj.DOMove(tagObj.position + transform.right * distance, moveSpeed / 5f, false).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.Linear);
     }
 }

@@ -143,7 +143,7 @@ public class MyDrawing : MonoBehaviour
                 // corners.
                 RaycastHit2D hit2 = Physics2D.Raycast(line.points3[line.points3.Count - 2], -curDir, 0.2f, 1 << LayerMask.NameToLayer("Collider"));
                 
-                if (hit2.collider != null)
+                if (hit2.collider != null && line.points3.Count > 2)
                 {
                     if (hit2.collider.CompareTag("CantDraw"))
                     {

@@ -21,6 +21,7 @@ public class MyGameManager : Singleton<MyGameManager>
     Home home;
     int goNum;
     bool isSuccessful;
+    bool isFailed;
     private SpawnPool pool;
 
     public event Over win;
@@ -127,6 +128,7 @@ public class MyGameManager : Singleton<MyGameManager>
 
 
         isSuccessful = false;
+        isFailed = false;
         // Counters must be reset before the home text is written, or it shows the previous level's
         // score.
         SetLevelData(1);
@@ -265,7 +267,7 @@ public class MyGameManager : Singleton<MyGameManager>
         currLevelMen--;
 
         // Fail fires as soon as the living count drops below the goal, possibly before all
-        // characters finish.
+        // characters finish; RescueFailed lets it fire once a level.
         if (currLevelMen < winNum)
         {
 
@@ -281,6 +283,11 @@ public class MyGameManager : Singleton<MyGameManager>
 
     void RescueFailed()
     {
+        if (isFailed)
+        {
+            return;
+        }
+        isFailed = true;
         fail?.Invoke();
         AudioController.Play("Fail");
         Util.Singleton<AdControl>.Instance.ShowIntAd("level_fail");

@@ -196,11 +196,7 @@ public class SkinView : UiBase
             }
 
             currLockSkin.Clear();
-            // The price is taken before the candidate list is built, so it is spent even if no
-            // candidate is found.
-            MyGameInfo.Instance.damonds -= 1000;
-            // This loop scans slots 0–4, while OnChange checks 0–5.
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < 6; i++)
             {
                 if (!MyGameInfo.Instance.HaveSkin(i.ToString()))
                 {
@@ -208,8 +204,10 @@ public class SkinView : UiBase
                 }
             }
 
+            // The price is taken only when a candidate is found.
             if (currLockSkin.Count > 0)
             {
+                MyGameInfo.Instance.damonds -= 1000;
                 RandomUnlockSkin();
             }
         }
@@ -222,10 +220,8 @@ public class SkinView : UiBase
                 });
                 return;
             }
-            MyGameInfo.Instance.damonds -= 3000;
             currLockSkin.Clear();
-            // This loop scans slots 6–10, while OnChange checks 6–11.
-            for (int i = 6; i < 11; i++)
+            for (int i = 6; i < 12; i++)
             {
                 if (!MyGameInfo.Instance.HaveSkin(i.ToString()))
                 {
@@ -235,6 +231,7 @@ public class SkinView : UiBase
 
             if (currLockSkin.Count > 0)
             {
+                MyGameInfo.Instance.damonds -= 3000;
                 RandomUnlockSkin();
             }
         }
@@ -248,10 +245,8 @@ public class SkinView : UiBase
                 });
                 return;
             }
-            MyGameInfo.Instance.damonds -= 5000;
             currLockSkin.Clear();
-            // This loop scans slots 12–16, while OnChange checks 12–17.
-            for (int i = 12; i < 17; i++)
+            for (int i = 12; i < 18; i++)
             {
                 if (!MyGameInfo.Instance.HaveSkin(i.ToString()))
                 {
@@ -261,6 +256,7 @@ public class SkinView : UiBase
 
             if (currLockSkin.Count > 0)
             {
+                MyGameInfo.Instance.damonds -= 5000;
                 RandomUnlockSkin();
             }
         }

@@ -22,7 +22,7 @@ public class ComponentJobsTests : GameTest
     static void Near(Vector2 a, Vector2 b) => Assert.True((a - b).magnitude < .01f, a + " " + b);
     int Logs(params string[] s) => log.ToString().Split('\n').Count(l => s.All(l.Contains));
 
-    // Job 18: MyDrawing bends at Barrier.GetPoint and unwinds; MyLineEvent logs what it hits.
+    // Job 18: MyDrawing bends at Barrier.GetPoint and unwinds, keeping its start; MyLineEvent logs what it hits.
     [Fact]
     public void Job18_MyDrawingBendsAndUnwinds()
     {
@@ -37,14 +37,19 @@ public class ComponentJobsTests : GameTest
         w.layer = 8;
         w.AddComponent<CircleCollider2D>();
         var b = w.AddComponent<Barrier>();
+        var back = Go("Back", 0, -4.15f);
+        back.tag = "CantDraw";
+        back.layer = 8;
+        back.AddComponent<CircleCollider2D>().radius = .04f;
         var d = Go("Drawing").AddComponent<MyDrawing>();
         d.lineTex = new Texture2D(1, 1);
         d.startPoint = Go("Start", 0, -4).transform;
         d.follower = h.GetComponent<Rigidbody2D>();
         Host.Press(0, -3);
+        var p = d.line.points3;
+        Assert.Equal(2, p.Count);
         Host.Move(.3f, 3);
         Host.Wait(.1f);
-        var p = d.line.points3;
         Assert.Equal(3, p.Count);
         Near(p[1], b.GetPoint(p[1], new Vector2(0, -4), default));
         Host.Move(3, 0);

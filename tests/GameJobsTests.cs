@@ -148,13 +148,16 @@ public class GameJobsTests : GameTest
         Assert.Equal("0/8", HomeText);
         Assert.Equal(10, Game.originMen.Count(m => !m.isOnLine && !Dead(m)));
     }
-    // Job 7: the Gear, the Mine's blast and the Laser beam (clipped at its wall) kill men.
+    // Job 7: the Gear, the Mine's blast and the Laser beam (clipped at its wall, also after a disable) kill men.
     [Fact]
     public void Job07_Hazards()
     {
         StartGame();
         Game.NextLevel();
         Host.Wait(0.1f);
+        var beamLaser = Game.currLevelObj.Find("LaserBeam").gameObject;
+        beamLaser.SetActive(false);
+        beamLaser.SetActive(true);
         var gear = Slide(0, 0, 2.5f);
         var mine = Slide(-1.6f, 3, 0);
         var near = Slide(-0.8f, 3, 1);
@@ -182,7 +185,7 @@ public class GameJobsTests : GameTest
         var lm = N("Move").gameObject.AddComponent<LinearMove>();
         lm.moveSpeed = 5;
         lm.distance = 2;
-        lm.tagObj = N("m");
+        lm.tagObj = N("m", null, 3);
         var s1 = N("s1"); var s2 = N("s2");
         var lc = N("Chain").gameObject.AddComponent<LinkChain>();
         (lc.starPoint, lc.endPoint, lc.tager, lc.swingAngle, lc.speed) = (s1, N("e", s1, 1), N("t1"), 30, 1);
@@ -192,7 +195,7 @@ public class GameJobsTests : GameTest
         Assert.NotEqual(0, Game.currLevelObj.Find("Gear").eulerAngles.z, 1);
         Assert.NotEqual(0, bar.transform.eulerAngles.z, 1);
         Assert.True(c.objs[1].position.x < -0.5f);
-        Assert.True(lm.tagObj.position.x > 0.5f);
+        Assert.True(lm.tagObj.position.x > 3.5f);
         Assert.True(lc.tager.position.y > 0.1f && tg.tager.position.y > 0.1f);
         Host.Wait(0.5f);
         var shot = O.FindObjectsOfType<OneLaser>().Single();
@@ -203,7 +206,7 @@ public class GameJobsTests : GameTest
         Assert.False(shot.gameObject.activeSelf);
         Assert.Equal(0.55f, shot.transform.position.x, 2);
     }
-    // Job 8: a touched Diamond counts and flies to the HUD; LittleDiamond flies num diamonds.
+    // Job 8: a touched Diamond counts once and flies to the HUD; LittleDiamond flies num diamonds.
     [Fact]
     public void Job08_PickUps()
     {
@@ -211,6 +214,7 @@ public class GameJobsTests : GameTest
         Game.NextLevel();
         Host.Wait(0.1f);
         var d = Game.currLevelObj.Find("Diamond");
+        Slide(0, -3, -1.6f);
         Slide(0, -3, -1.6f);
         Host.Wait(0.5f);
         Assert.Equal(1, Info.damonds);
@@ -278,14 +282,14 @@ public class GameJobsTests : GameTest
         }
         Info.damonds = 1000;
         Assert.True(Host.Click("btnUnlock"));
-        Host.Wait(1.2f);
+        Host.Wait(1.7f);
         Assert.Equal(0, Info.damonds);
-        Assert.InRange(Info.currSkin, 2, 4);
+        Assert.InRange(Info.currSkin, 2, 5);
         Assert.True(Info.HaveSkin(Info.currSkin.ToString()));
         Assert.Equal(Info.currSkin + 1 + "man", Game.originMen[1].GetComponentInChildren<SpriteRenderer>().sprite.name);
-        Assert.True(Host.Item("list", 5));
+        Assert.True(Host.Item("list", 11));
         Assert.Contains("[ad] rewarded shop_skin_video", L);
-        Assert.True(Info.HaveSkin("5") && Info.currSkin == 5);
+        Assert.True(Info.HaveSkin("11") && Info.currSkin == 11);
         Host.Item("list", 0);
         Assert.Equal(0, Info.currSkin);
         Host.Click("btnVideo");

@@ -61,7 +61,7 @@ public class RulesTests : GameTest
         Assert.False(off.isOnLine || off.GetComponent<BoxCollider2D>().enabled);
     }
 
-    // Barrier.GetPoint: a circle gives the tangent point nearer the hit; a polygon its nearest (scaled) vertex plus normal*0.05.
+    // Barrier.GetPoint: a circle gives the tangent point nearer the hit; a polygon its nearest (scaled, turned) vertex plus normal*0.05.
     [Fact]
     public void Rule_BarrierGetPointCircleAndPolygon()
     {
@@ -81,6 +81,8 @@ public class RulesTests : GameTest
         Near(new Vector2(0.5f, s), c.GetPoint(new Vector2(0, 1), new Vector2(2, 0), Vector2.zero));
         Near(new Vector2(0.5f, -s), c.GetPoint(new Vector2(0, -1), new Vector2(2, 0), Vector2.zero));
         Near(new Vector2(5, 1.05f), p.GetPoint(new Vector2(4.8f, 1.3f), Vector2.zero, Vector2.up));
+        p.transform.rotation = Quaternion.Euler(0, 0, 90);
+        Near(new Vector2(2, 2.05f), p.GetPoint(new Vector2(2.2f, 2.3f), Vector2.zero, Vector2.up));
     }
 
     // LuckyBoxView: a chest costs a key and pays tier*40; open chests ignore taps; out of keys a tap opens and the
@@ -109,7 +111,7 @@ public class RulesTests : GameTest
     }
 
     // SkinView: each tier page sets its price and greys btnUnlock by the diamonds; too few buys nothing and pulses
-    // btnVideo; a tier fully owned hides the Unlock group.
+    // btnVideo; the buy reaches a tier's last skin and hides the Unlock group once all are owned; nothing left, no price.
     [Fact]
     public void Rule_SkinViewTiersAndTooFewDiamonds()
     {
@@ -130,9 +132,16 @@ public class RulesTests : GameTest
         Assert.Equal(1, video.scale.x);
         Assert.Equal(3000, Info.damonds);
         Assert.DoesNotContain(Enumerable.Range(12, 6), i => Info.HaveSkin(i.ToString()));
-        for (int i = 2; i < 6; i++) Info.UnlockSkin(i.ToString());
+        for (int i = 2; i < 5; i++) Info.UnlockSkin(i.ToString());
         Host.Page("c1", 0);
+        Assert.True(Host.Click("btnUnlock"));
+        Assert.Equal((true, 2000), (Info.HaveSkin("5"), Info.damonds));
         Assert.False(Ui(w, "Unlock").visible);
+        for (int i = 6; i < 11; i++) Info.UnlockSkin(i.ToString());
+        Info.damonds = 3000;
+        Host.Page("c1", 1);
+        Assert.True(Host.Item("list", 11) && Host.Click("btnUnlock"));
+        Assert.Equal(3000, Info.damonds);
     }
 
     // WinView: the first unowned skin sets the bar step (1-5: 30, 6-11: 15, 12-17: 8), clamped at 100; all owned hides n3.
@@ -171,7 +180,7 @@ public class RulesTests : GameTest
         Assert.Equal((1, "5/5"), (wins, at));
     }
 
-    // MyGameManager: fail fires once fewer than homeNumber can arrive; revive keeps the rescued men and counts them.
+    // MyGameManager: fail fires once fewer than homeNumber can arrive, once a level; revive keeps the rescued men and counts them.
     [Fact]
     public void Rule_LoseCountingWithRevive()
     {
@@ -187,7 +196,7 @@ public class RulesTests : GameTest
         Assert.InRange(r, 1, 4);
         kill(r, 5);
         Assert.Equal(0, fails);
-        kill(r + 5, 1);
+        kill(r + 5, 2);
         Assert.Equal(1, fails);
         Assert.True(Host.Click("btnResurgence"));
         Assert.Equal(home, HomeText);
