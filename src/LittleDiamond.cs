@@ -25,9 +25,8 @@ public class LittleDiamond : MonoBehaviour
         {
             // Spawned under the current level object so it is removed with the level.
             Transform t = Instantiate(Resources.Load<Transform>("Prefabs/zs"), Singleton<MyGameManager>.Instance.currLevelObj);
-            // The integer Random.Range(0, 1) always returns 0, so every diamond starts exactly at
-            // startPos.
-            t.position = startPos + new Vector3(Random.Range(0, 1), Random.Range(0, 1), 0);
+            // Each diamond starts up to one unit right of and above startPos.
+            t.position = startPos + new Vector3(Random.Range(0f, 1f), Random.Range(0f, 1f), 0);
             t.DOMove(Singleton<MyGameManager>.Instance.DiamondPos, 1, false).SetEase(Ease.InBack).OnComplete(() =>
             {
                 Destroy(t.gameObject);

@@ -113,7 +113,7 @@ public class LuckyBoxView : UiBase
             // The ad reward adds two more keys, three in total counting the one granted below.
             MyGameInfo.Instance.boxKey += 2;
             UiObjs["addKey"].asGroup.visible = false;
-            UiObjs["key"].asGroup.visible = true;
+            UiObjs["key"].asGroup.visible = openNum < 9;
             HintItemVideo();
             Refresh();
         });

@@ -92,7 +92,7 @@ public class MainView : UiBase
 
         // startD is taken when the view is shown.
         startD = MyGameInfo.Instance.damonds;
-        // This subscription is made each time the view is shown, and OnHide does not remove it.
+        // This subscription is made each time the view is shown, and OnHide removes it.
         MyGameInfo.Instance.UpdataDamond += Instance_UpdataDamond;
 
 
@@ -163,6 +163,7 @@ public class MainView : UiBase
         // Unsubscribes the level events so a later showing does not register them twice.
         MyGameManager.Instance.win -= ShowWin;
         MyGameManager.Instance.fail -= ShowFail; 
+        MyGameInfo.Instance.UpdataDamond -= Instance_UpdataDamond;
     }
 
 

@@ -40,7 +40,7 @@ namespace UnityEngine
 
     public class Animator : Behaviour { }
 
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         protected string className;
         public AndroidJavaObject(string className) { this.className = className; }
@@ -48,6 +48,11 @@ namespace UnityEngine
         public void Call(string methodName, params object[] args)
         {
             Debug.Log("[android] " + className + "." + methodName + "(" + Format(args) + ")");
+        }
+
+        // No Java references are held here, so there is nothing to release.
+        public void Dispose()
+        {
         }
 
         protected static string Format(object[] args)
