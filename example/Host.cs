@@ -94,7 +94,7 @@ public static class Host
             lines.Add("window " + w.GetType().Name + ": " + string.Join(" ", texts));
         }
         MyGameManager game = Singleton<MyGameManager>.Instance;
-        lines.Add("level " + Singleton<MyGameInfo>.Instance.currLevel + ", diamonds " + Singleton<MyGameInfo>.Instance.damonds + ", keys " + Singleton<MyGameInfo>.Instance.boxKey);
+        lines.Add("level " + Singleton<MyGameInfo>.Instance.currLevel + ", diamonds " + Singleton<MyGameInfo>.Instance.diamonds + ", keys " + Singleton<MyGameInfo>.Instance.boxKey);
         if (game.line != null && game.line.line != null)
         {
             lines.Add("rope " + game.line.line.texture?.name + ": " + string.Join(" ", game.line.line.points3.Select(p => ((Vector2)p).ToString())));

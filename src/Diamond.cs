@@ -25,7 +25,7 @@ public class Diamond : MonoBehaviour
             });
 
             // Both counters rise at contact, before the flight finishes.
-            Singleton<MyGameInfo>.Instance.damonds++;
+            Singleton<MyGameInfo>.Instance.diamonds++;
             Singleton<MyGameInfo>.Instance.levelDiamonds++;
         }
     }

@@ -82,7 +82,7 @@ public class LuckyBoxView : UiBase
     {
     
         AdControl.Instance.ShowRwAd("boxfb_video", () => {
-            MyGameInfo.Instance.damonds += addD;
+            MyGameInfo.Instance.diamonds += addD;
             MyHide();
         });
     }
@@ -161,7 +161,7 @@ public class LuckyBoxView : UiBase
         (context.data as GComponent).GetChild("txt").asTextField.text = (add * 40).ToString();
        
         // The reward is credited at once; the double ad later only adds addD a second time.
-        MyGameInfo.Instance.damonds += add * 40;
+        MyGameInfo.Instance.diamonds += add * 40;
 
         Transform diamond = pool.Spawn("effect_shanxx", (context.data as GComponent).position, Quaternion.identity);
         diamond.localScale = new Vector3(50, 50, 0);
@@ -263,7 +263,7 @@ public class LuckyBoxView : UiBase
         // The counter animates up from the number it shows now, so that label must always hold a
         // plain integer.
         int cur = int.Parse(UiObjs["txtDiamond"].asTextField.text);
-        DOTween.To(() => cur, (a) => cur = a, MyGameInfo.Instance.damonds, 1).OnUpdate(()=> {
+        DOTween.To(() => cur, (a) => cur = a, MyGameInfo.Instance.diamonds, 1).OnUpdate(()=> {
             UiObjs["txtDiamond"].asTextField.text = cur.ToString();
         });
     }

@@ -24,7 +24,7 @@ public class MainGame : MonoBehaviour
         Singleton<MyGameInfo>.Instance.OnInit();
         // Same aspect factor as the camera, so the rope width keeps its on-screen look: 10 at
         // 750x1334.
-        Singleton<MyGameInfo>.Instance.lineWight = 10f*(750f / 1334 * Screen.height / Screen.width);
+        Singleton<MyGameInfo>.Instance.lineWidth = 10f*(750f / 1334 * Screen.height / Screen.width);
         Input.multiTouchEnabled = false;
     }
     void Start()

@@ -91,13 +91,13 @@ public class MainView : UiBase
         base.OnShown();
 
         // startD is taken when the view is shown.
-        startD = MyGameInfo.Instance.damonds;
+        startD = MyGameInfo.Instance.diamonds;
         // This subscription is made each time the view is shown, and OnHide removes it.
-        MyGameInfo.Instance.UpdataDamond += Instance_UpdataDamond;
+        MyGameInfo.Instance.UpdateDiamond += Instance_UpdateDiamond;
 
 
         UiObjs["needHind"].visible = true;
-        UiObjs["txtDiamond"].asTextField.text = MyGameInfo.Instance.damonds.ToString();
+        UiObjs["txtDiamond"].asTextField.text = MyGameInfo.Instance.diamonds.ToString();
         UiObjs["txtLevel"].asTextField.text = MyGameInfo.Instance.currLevel.ToString();
 
 
@@ -126,11 +126,11 @@ public class MainView : UiBase
         MyGameManager.Instance.DiamondPos = Camera.main.ScreenToWorldPoint(pos);
     }
 
-    private void Instance_UpdataDamond()
+    private void Instance_UpdateDiamond()
     {
         // The label must hold an integer, since the tween starts from the value parsed here.
         int cur = int.Parse(UiObjs["txtDiamond"].asTextField.text);
-        DOTween.To(() => cur, (a) => cur = a, MyGameInfo.Instance.damonds, 1.5f).OnUpdate(() => {
+        DOTween.To(() => cur, (a) => cur = a, MyGameInfo.Instance.diamonds, 1.5f).OnUpdate(() => {
             UiObjs["txtDiamond"].asTextField.text = cur.ToString();
         });
     }
@@ -163,7 +163,7 @@ public class MainView : UiBase
         // Unsubscribes the level events so a later showing does not register them twice.
         MyGameManager.Instance.win -= ShowWin;
         MyGameManager.Instance.fail -= ShowFail; 
-        MyGameInfo.Instance.UpdataDamond -= Instance_UpdataDamond;
+        MyGameInfo.Instance.UpdateDiamond -= Instance_UpdateDiamond;
     }
 
 

@@ -3,12 +3,12 @@ using EasyExcel;
 using EasyExcelGenerated;
 using Util;
 
-public delegate void Damond();
+public delegate void DiamondDelegate();
 public class MyGameInfo : Singleton<MyGameInfo>
 {
     public int MaxLevel = 200;
-    public event Damond UpdataDamond;
-    public float lineWight=8;
+    public event DiamondDelegate UpdateDiamond;
+    public float lineWidth=8;
     public Sprite[] skinsStandMen;
     public Sprite[] skinsSlingMen;
     public Sprite[] skinsStandWomen;
@@ -70,7 +70,7 @@ public class MyGameInfo : Singleton<MyGameInfo>
         int i = currLevel + 1;
         PlayerPrefs.SetInt("lock" + i, 1);
     }
-    public bool IsLock(int level)
+    public bool IsUnlocked(int level)
     {
         // Levels past MaxLevel always report false, even if a lock key exists.
         if (level > MaxLevel)
@@ -83,20 +83,20 @@ public class MyGameInfo : Singleton<MyGameInfo>
         }
         return false;
     }
-    public int damonds
+    public int diamonds
     {
         get {
             return PlayerPrefs.GetInt("damonds");
         }
         set { PlayerPrefs.SetInt("damonds", value);
             // Listeners are notified on every write, including writing the same value.
-            UpdataDamond?.Invoke();
+            UpdateDiamond?.Invoke();
         }
     }
     /// <summary>
     /// Stores the random level chosen once the player is past MaxLevel.
     /// </summary>
-    public int leve
+    public int randomLevel
     {
         get
         {
@@ -130,7 +130,7 @@ public class MyGameInfo : Singleton<MyGameInfo>
         set {
         PlayerPrefs.SetInt("currSkin", value); 
             // Writing the skin immediately reskins every character in the loaded level.
-            Singleton<MyGameManager>.Instance.UpdataSkin();
+            Singleton<MyGameManager>.Instance.UpdateSkin();
         }
     }
     public int currSkinProgress

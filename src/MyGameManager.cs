@@ -10,7 +10,7 @@ public class MyGameManager : Singleton<MyGameManager>
     private Transform levelParent;
     public Transform currLevelObj;
 
-    private int leve = Singleton<MyGameInfo>.Instance.leve;
+    private int leve = Singleton<MyGameInfo>.Instance.randomLevel;
     private bool isSum=false;
    
     //初始小人
@@ -98,7 +98,7 @@ public class MyGameManager : Singleton<MyGameManager>
                 // Upper bound is MaxLevel+1, which suggests an exclusive bound so 1..MaxLevel can
                 // be picked.
                 leve = Utility.Random.GetRandom(1, Singleton<MyGameInfo>.Instance.MaxLevel + 1);
-                Singleton<MyGameInfo>.Instance.leve = leve;
+                Singleton<MyGameInfo>.Instance.randomLevel = leve;
                 currLevelConfig = Singleton<MyGameInfo>.Instance.GetLevelConfig(leve);
                 currLevelObj = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/Levels/Level" + leve), levelParent).transform;
             }
@@ -380,7 +380,7 @@ public class MyGameManager : Singleton<MyGameManager>
 
     }
 
-    public void UpdataSkin()
+    public void UpdateSkin()
     {
         for (int i = 0; i < originMen.Count; i++)
         {

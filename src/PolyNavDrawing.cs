@@ -47,7 +47,7 @@ public class PolyNavDrawing : MonoBehaviour
         VectorLine.Destroy(ref line);
         // posNomal runs parallel to points3, holding one direction per point.
         posNomal = new List<Vector3>();
-        line = new VectorLine("Line", new List<Vector3>(), lineTex, Singleton<MyGameInfo>.Instance.lineWight, LineType.Continuous, Joins.Fill);
+        line = new VectorLine("Line", new List<Vector3>(), lineTex, Singleton<MyGameInfo>.Instance.lineWidth, LineType.Continuous, Joins.Fill);
         line.layer = 1;
         line.textureScale = 8;
         line.points3.Add(startPoint.position); line.points3.Add(follower.position);

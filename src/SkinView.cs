@@ -47,7 +47,7 @@ public class SkinView : UiBase
         if (currSelectedIndex == 0)
         {
             UiObjs["bgIcon"].asLoader.url = UIPackage.GetItemURL("MainPanel", "common");
-            if (MyGameInfo.Instance.damonds < 1000)
+            if (MyGameInfo.Instance.diamonds < 1000)
             {
                 UiObjs["btnUnlock"].asButton.grayed = true;
             }
@@ -68,7 +68,7 @@ public class SkinView : UiBase
         if (currSelectedIndex == 1)
         {
             UiObjs["bgIcon"].asLoader.url = UIPackage.GetItemURL("MainPanel", "rare");
-            if (MyGameInfo.Instance.damonds < 3000)
+            if (MyGameInfo.Instance.diamonds < 3000)
             {
                 UiObjs["btnUnlock"].asButton.grayed = true;
             }
@@ -92,7 +92,7 @@ public class SkinView : UiBase
         {
            
             UiObjs["bgIcon"].asLoader.url = UIPackage.GetItemURL("MainPanel", "legendary");
-            if (MyGameInfo.Instance.damonds < 5000)
+            if (MyGameInfo.Instance.diamonds < 5000)
             {
                 UiObjs["btnUnlock"].asButton.grayed = true;
             }
@@ -185,7 +185,7 @@ public class SkinView : UiBase
     {
         if (currSelectedIndex == 0)
         {
-            if (MyGameInfo.Instance.damonds < 1000)
+            if (MyGameInfo.Instance.diamonds < 1000)
             {
                 // When diamonds fall short, the free diamonds video button pulses instead of
                 // anything being bought.
@@ -207,13 +207,13 @@ public class SkinView : UiBase
             // The price is taken only when a candidate is found.
             if (currLockSkin.Count > 0)
             {
-                MyGameInfo.Instance.damonds -= 1000;
+                MyGameInfo.Instance.diamonds -= 1000;
                 RandomUnlockSkin();
             }
         }
         if (currSelectedIndex == 1)
         {
-            if (MyGameInfo.Instance.damonds < 3000)
+            if (MyGameInfo.Instance.diamonds < 3000)
             {
                 UiObjs["btnVideo"].asButton.TweenScale(new Vector2(1.2f, 1.2f), 0.5f).OnComplete(() => {
                     UiObjs["btnVideo"].asButton.scale = new Vector2(1, 1);
@@ -231,14 +231,14 @@ public class SkinView : UiBase
 
             if (currLockSkin.Count > 0)
             {
-                MyGameInfo.Instance.damonds -= 3000;
+                MyGameInfo.Instance.diamonds -= 3000;
                 RandomUnlockSkin();
             }
         }
         if (currSelectedIndex == 2)
         {
 
-            if (MyGameInfo.Instance.damonds < 5000)
+            if (MyGameInfo.Instance.diamonds < 5000)
             {
                 UiObjs["btnVideo"].asButton.TweenScale(new Vector2(1.2f, 1.2f), 0.5f).OnComplete(() => {
                     UiObjs["btnVideo"].asButton.scale = new Vector2(1, 1);
@@ -256,7 +256,7 @@ public class SkinView : UiBase
 
             if (currLockSkin.Count > 0)
             {
-                MyGameInfo.Instance.damonds -= 5000;
+                MyGameInfo.Instance.diamonds -= 5000;
                 RandomUnlockSkin();
             }
         }
@@ -316,7 +316,7 @@ public class SkinView : UiBase
         AdControl.Instance.ShowRwAd("home_video", () => {
             // Each video grants 250 diamonds, and the tier page is refreshed so the unlock
             // button's grey state matches the new balance.
-            MyGameInfo.Instance.damonds += 250;
+            MyGameInfo.Instance.diamonds += 250;
             OnChange();
         });
     }

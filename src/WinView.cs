@@ -46,7 +46,7 @@ public class WinView : UiBase
         // Adds 9x because 1x was already granted in OnShown: levelD 20 gives 20 + 180 = 200,
         // matching txtAddTen.
         Util.Singleton<AdControl>.Instance.ShowRwAd("double_video", ()=> {
-            Singleton<MyGameInfo>.Instance.damonds+= levelD*9;
+            Singleton<MyGameInfo>.Instance.diamonds+= levelD*9;
             OnNext();
         }, null, null);
     }
@@ -74,7 +74,7 @@ public class WinView : UiBase
         }
         
         UiObjs["txtAddDiamond"].asTextField.text = "+" + levelD;
-        Singleton<MyGameInfo>.Instance.damonds += levelD;
+        Singleton<MyGameInfo>.Instance.diamonds += levelD;
         UiObjs["txtAddKey"].asTextField.text =   "+1";
         Singleton<MyGameInfo>.Instance.boxKey += 1;
         UiObjs["txtAddTen"].asTextField.text =  (levelD*10).ToString();

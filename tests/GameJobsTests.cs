@@ -41,7 +41,7 @@ public class GameJobsTests : GameTest
     {
         StartGame();
         Assert.Equal(5, Camera.main.orthographicSize, 3);
-        Assert.Equal(10, Info.lineWight, 3);
+        Assert.Equal(10, Info.lineWidth, 3);
         Assert.Equal(1, Info.currLevel);
         Assert.True(Info.HaveSkin("0") && Info.HaveSkin("1"));
         Assert.Equal(10, Game.originMen.Select(m => m.transform.position.x).Distinct().Count());
@@ -100,14 +100,14 @@ public class GameJobsTests : GameTest
         Info.currSkinProgress = 90;
         Win();
         Assert.NotNull(Window<WinView>());
-        Assert.Equal(20, Info.damonds);
+        Assert.Equal(20, Info.diamonds);
         Assert.Equal(1, Info.boxKey);
-        Assert.True(Info.IsLock(2));
+        Assert.True(Info.IsUnlocked(2));
         Host.Wait(1.1f);
         Assert.NotNull(Window<SkinUnlockView>());
         Assert.Equal(0, Info.currSkinProgress);
         Assert.True(Host.Click("btnGetTen"));
-        Assert.Equal(200, Info.damonds);
+        Assert.Equal(200, Info.diamonds);
         Assert.Equal(2, Info.currLevel);
         Assert.Null(Window<WinView>());
     }
@@ -217,7 +217,7 @@ public class GameJobsTests : GameTest
         Slide(0, -3, -1.6f);
         Slide(0, -3, -1.6f);
         Host.Wait(0.5f);
-        Assert.Equal(1, Info.damonds);
+        Assert.Equal(1, Info.diamonds);
         Assert.Equal(1, Info.levelDiamonds);
         Host.Wait(1);
         Assert.True(d == null);
@@ -263,7 +263,7 @@ public class GameJobsTests : GameTest
         Assert.True(Host.Click("btnSkip"));
         Assert.Contains("[ad] rewarded skip_video", L);
         Assert.Equal(2, Info.currLevel);
-        Info.damonds += 100;
+        Info.diamonds += 100;
         Host.Wait(1.6f);
         Assert.Equal("100", Tx<MainView>("txtDiamond"));
         Assert.True(Host.Click("btnSkin"));
@@ -280,10 +280,10 @@ public class GameJobsTests : GameTest
             Host.Page("c1", p);
             Assert.Equal((1000 + 2000 * p).ToString(), Tx<SkinView>("txtPrice"));
         }
-        Info.damonds = 1000;
+        Info.diamonds = 1000;
         Assert.True(Host.Click("btnUnlock"));
         Host.Wait(1.7f);
-        Assert.Equal(0, Info.damonds);
+        Assert.Equal(0, Info.diamonds);
         Assert.InRange(Info.currSkin, 2, 5);
         Assert.True(Info.HaveSkin(Info.currSkin.ToString()));
         Assert.Equal(Info.currSkin + 1 + "man", Game.originMen[1].GetComponentInChildren<SpriteRenderer>().sprite.name);
@@ -293,7 +293,7 @@ public class GameJobsTests : GameTest
         Host.Item("list", 0);
         Assert.Equal(0, Info.currSkin);
         Host.Click("btnVideo");
-        Assert.Equal(250, Info.damonds);
+        Assert.Equal(250, Info.diamonds);
     }
     // Job 12: the offered skin after a video, then the lucky box with three keys.
     [Fact]
@@ -324,7 +324,7 @@ public class GameJobsTests : GameTest
             Assert.Contains(v, new[] { 40, 80, 120 });
             sum += v;
         }
-        Assert.Equal(sum, Info.damonds);
+        Assert.Equal(sum, Info.diamonds);
         Assert.Equal(0, Info.boxKey);
         Assert.True(UI<LuckyBoxView>("addKey").visible);
         Assert.True(Host.Click("btnAddKey"));
@@ -383,7 +383,7 @@ public class GameJobsTests : GameTest
         Relaunch();
         Assert.Equal(2, Info.currLevel);
         Assert.Contains("Level2", Game.currLevelObj.name);
-        Assert.Equal(200, Info.damonds);
+        Assert.Equal(200, Info.diamonds);
         Assert.Equal(1, Info.boxKey);
         Assert.True(Info.HaveSkin("7") && Info.IsShake);
     }

@@ -20,7 +20,7 @@ public class RulesTests : GameTest
         Engine.Step(Host.Frame);
     }
 
-    // MyGameInfo: boxKey is clamped to 0..3; IsLock is false past MaxLevel even with a lock key.
+    // MyGameInfo: boxKey is clamped to 0..3; IsUnlocked is false past MaxLevel even with a lock key.
     [Fact]
     public void Rule_BoxKeyClampAndIsLockPastMaxLevel()
     {
@@ -30,8 +30,8 @@ public class RulesTests : GameTest
         Info.boxKey = -1;
         Assert.Equal(0, Info.boxKey);
         PlayerPrefs.SetInt("lock201", 1);
-        Assert.True(Info.IsLock(1));
-        Assert.False(Info.IsLock(201));
+        Assert.True(Info.IsUnlocked(1));
+        Assert.False(Info.IsUnlocked(201));
     }
 
     // Character.GetPointIsInLine: true only with the foot strictly between p1 and p2 and within range.
@@ -97,17 +97,17 @@ public class RulesTests : GameTest
         Host.Item("BoxList", 0);
         int paid = int.Parse(box(0).GetChild("txt").asTextField.text);
         Assert.Contains(paid, new[] { 40, 80, 120 });
-        Assert.Equal((2, paid), (Info.boxKey, Info.damonds));
+        Assert.Equal((2, paid), (Info.boxKey, Info.diamonds));
         Host.Item("BoxList", 0);
-        Assert.Equal((2, paid), (Info.boxKey, Info.damonds));
+        Assert.Equal((2, paid), (Info.boxKey, Info.diamonds));
         for (int i = 1; i < 4; i++) Host.Item("BoxList", i);
         Assert.False(box(3).GetChild("btnBox").visible);
         Assert.Equal(2, Info.boxKey);
         for (int i = 4; i < 9; i++) Host.Item("BoxList", i);
         Assert.True(Ui(w, "btnClose").visible && Ui(w, "btnDouble").visible);
-        int won = Info.damonds;
+        int won = Info.diamonds;
         Assert.True(Host.Click("btnDouble"));
-        Assert.Equal(2 * won, Info.damonds);
+        Assert.Equal(2 * won, Info.diamonds);
     }
 
     // SkinView: each tier page sets its price and greys btnUnlock by the diamonds; too few buys nothing and pulses
@@ -120,7 +120,7 @@ public class RulesTests : GameTest
         GObject unlock = Ui(w, "btnUnlock"), video = Ui(w, "btnVideo");
         Func<(string, bool)> tier = () => (Ui(w, "txtPrice").asTextField.text, unlock.grayed);
         Assert.Equal(("1000", true), tier());
-        Info.damonds = 3000;
+        Info.diamonds = 3000;
         Host.Page("c1", 1);
         Assert.Equal(("3000", false), tier());
         Host.Page("c1", 2);
@@ -130,18 +130,18 @@ public class RulesTests : GameTest
         Assert.True(video.scale.x > 1);
         Host.Wait(0.4f);
         Assert.Equal(1, video.scale.x);
-        Assert.Equal(3000, Info.damonds);
+        Assert.Equal(3000, Info.diamonds);
         Assert.DoesNotContain(Enumerable.Range(12, 6), i => Info.HaveSkin(i.ToString()));
         for (int i = 2; i < 5; i++) Info.UnlockSkin(i.ToString());
         Host.Page("c1", 0);
         Assert.True(Host.Click("btnUnlock"));
-        Assert.Equal((true, 2000), (Info.HaveSkin("5"), Info.damonds));
+        Assert.Equal((true, 2000), (Info.HaveSkin("5"), Info.diamonds));
         Assert.False(Ui(w, "Unlock").visible);
         for (int i = 6; i < 11; i++) Info.UnlockSkin(i.ToString());
-        Info.damonds = 3000;
+        Info.diamonds = 3000;
         Host.Page("c1", 1);
         Assert.True(Host.Item("list", 11) && Host.Click("btnUnlock"));
-        Assert.Equal(3000, Info.damonds);
+        Assert.Equal(3000, Info.diamonds);
     }
 
     // WinView: the first unowned skin sets the bar step (1-5: 30, 6-11: 15, 12-17: 8), clamped at 100; all owned hides n3.
