@@ -10,8 +10,8 @@ public class MyGameManager : Singleton<MyGameManager>
     private Transform levelParent;
     public Transform currLevelObj;
 
-    private int leve = Singleton<MyGameInfo>.Instance.randomLevel;
-    private bool isSum=false;
+    private int randomLevel = Singleton<MyGameInfo>.Instance.randomLevel;
+    private bool isSameLevel=false;
    
     //初始小人
     public List<Character> originMen;
@@ -31,8 +31,8 @@ public class MyGameManager : Singleton<MyGameManager>
     int currDeadMen;
     int currRescueMen;
     Vector3[] points;
-    float lenght;
-    float sidering;
+    float length;
+    float onLineMen;
     public LevelsConfig currLevelConfig;
     public Vector2 DiamondPos;
     int resurgenceNum;
@@ -69,38 +69,38 @@ public class MyGameManager : Singleton<MyGameManager>
         {
             GameObject.Destroy(currLevelObj.gameObject);
         }
-        // isSum is true when reloading the same level (restart or revive) after a random level has
-        // been picked, so the same random level is replayed.
-        if (leve != 0)
+        // isSameLevel is true when reloading the same level (restart or revive) after a random level
+        // has been picked, so the same random level is replayed.
+        if (randomLevel != 0)
         {
             if(level==Singleton<MyGameInfo>.Instance.currLevel)
             {
-                isSum = true;
+                isSameLevel = true;
             }
             else
             {
-                isSum = false;
+                isSameLevel = false;
             }
             
         }
-        // Saved before the MaxLevel check, so currLevel keeps counting past MaxLevel while leve
-        // picks which prefab is shown.
+        // Saved before the MaxLevel check, so currLevel keeps counting past MaxLevel while
+        // randomLevel picks which prefab is shown.
         Singleton<MyGameInfo>.Instance.currLevel = level;
         if (level > Singleton<MyGameInfo>.Instance.MaxLevel)
         {
-            if (isSum)
+            if (isSameLevel)
             {
-                currLevelConfig = Singleton<MyGameInfo>.Instance.GetLevelConfig(leve);
-                currLevelObj = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/Levels/Level" + leve), levelParent).transform;
+                currLevelConfig = Singleton<MyGameInfo>.Instance.GetLevelConfig(randomLevel);
+                currLevelObj = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/Levels/Level" + randomLevel), levelParent).transform;
             }
             else
             {
                 // Upper bound is MaxLevel+1, which suggests an exclusive bound so 1..MaxLevel can
                 // be picked.
-                leve = Utility.Random.GetRandom(1, Singleton<MyGameInfo>.Instance.MaxLevel + 1);
-                Singleton<MyGameInfo>.Instance.randomLevel = leve;
-                currLevelConfig = Singleton<MyGameInfo>.Instance.GetLevelConfig(leve);
-                currLevelObj = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/Levels/Level" + leve), levelParent).transform;
+                randomLevel = Utility.Random.GetRandom(1, Singleton<MyGameInfo>.Instance.MaxLevel + 1);
+                Singleton<MyGameInfo>.Instance.randomLevel = randomLevel;
+                currLevelConfig = Singleton<MyGameInfo>.Instance.GetLevelConfig(randomLevel);
+                currLevelObj = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/Levels/Level" + randomLevel), levelParent).transform;
             }
            
         
@@ -148,7 +148,7 @@ public class MyGameManager : Singleton<MyGameManager>
         currDeadMen = 0;
         currRescueMen = 0;
         goNum = 0;
-        sidering = 0;
+        onLineMen = 0;
     }
     /// <summary>
     /// 下一关
@@ -191,7 +191,7 @@ public class MyGameManager : Singleton<MyGameManager>
     public void SetGoInfo()
     {
         points = line.line.points3.ToArray();
-        lenght = line.lineLen;
+        length = line.lineLen;
         origin.SetHead(3);
         line.Sider();
     }
@@ -211,13 +211,13 @@ public class MyGameManager : Singleton<MyGameManager>
         // character from there and removes it from the list.
         if (p == default(Vector3))
         {
-            originMen[goNum].GoHome(points, lenght, points[0]);
+            originMen[goNum].GoHome(points, length, points[0]);
             goNum++;
            
         }
         else
         {
-            originMen[originMen.Count-1].GoHome(points, lenght, p);
+            originMen[originMen.Count-1].GoHome(points, length, p);
             originMen.Remove(originMen[originMen.Count - 1]);
         }
         
@@ -225,8 +225,8 @@ public class MyGameManager : Singleton<MyGameManager>
         {
             Util.Singleton<AdControl>.Instance.CallShake();
         }
-        // sidering counts characters on the rope; death and rescue decrement it.
-        sidering++;
+        // onLineMen counts characters on the rope; death and rescue decrement it.
+        onLineMen++;
         
     }
     /// <summary>
@@ -273,9 +273,9 @@ public class MyGameManager : Singleton<MyGameManager>
 
             RescueFailed();
         }
-        sidering--;
+        onLineMen--;
         // When no characters remain on the rope, the rope returns to its ready state.
-        if (sidering <= 0)
+        if (onLineMen <= 0)
         {
             SetGreen();
         }
@@ -305,19 +305,19 @@ public class MyGameManager : Singleton<MyGameManager>
         currRescueMen++;
         home.Text.text = currRescueMen + "/" + winNum;
         home.AddMen(men);
-        sidering--;
+        onLineMen--;
         // Success is checked before the out-of-characters failure, so reaching the goal on the
         // last character wins.
         if (currRescueMen >= winNum)
         {
             RescueSuccessful();
         }
-        else if (goNum >= originMen.Count && sidering == 0)
+        else if (goNum >= originMen.Count && onLineMen == 0)
         {
             //线已退回 小人回退
             RescueFailed();
         }
-        if (sidering <= 0)
+        if (onLineMen <= 0)
         {
             SetGreen();
         }
