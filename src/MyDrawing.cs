@@ -16,8 +16,8 @@ public class MyDrawing : MonoBehaviour
     private bool drawing;//是否正在绘制
     private bool canGo = false;
     private RaycastHit2D hit;
-    private float hintDir = 0;
-    private float lastDir = 0;
+    private float freeLength = 0;
+    private float lastFreeLength = 0;
     public float lineLen;
 
     private Barrier curColliderObj; // 当前碰撞物
@@ -30,7 +30,7 @@ public class MyDrawing : MonoBehaviour
     /// <summary>
     /// Interval in seconds between GoOne calls while the player holds after finishing the path.
     /// </summary>
-    private float ti = 0.1f;
+    private float goInterval = 0.1f;
     void Start()
     {
         SetLine();
@@ -50,7 +50,7 @@ public class MyDrawing : MonoBehaviour
         // The last point always tracks the follower, and earlier points are fixed bends.
         line.points3.Add(follower.position);
         line.Draw3D();
-        goTime = ti;
+        goTime = goInterval;
     }
 
     Rigidbody2D rig;
@@ -83,7 +83,7 @@ public class MyDrawing : MonoBehaviour
         if (Input.GetMouseButton(0) && canGo)
         {
             goTime += Time.deltaTime;
-            if (goTime > ti)
+            if (goTime > goInterval)
             {
                 goTime = 0;
                 Singleton<MyGameManager>.Instance.GoOne();
@@ -118,21 +118,21 @@ public class MyDrawing : MonoBehaviour
 
         if (follower.position != (Vector2)mPos)
         {
-            follower.MovePosition((Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition));
+            follower.MovePosition(Camera.main.ScreenToWorldPoint(Input.mousePosition));
         }
         else
             follower.velocity = Vector3.zero;
 
         if (line.points3.Count >= 2)
         {
-            hintDir = Vector3.Distance(line.points3[line.points3.Count - 2], follower.transform.position);
+            freeLength = Vector3.Distance(line.points3[line.points3.Count - 2], follower.transform.position);
             var lDir = follower.transform.position - line.points3[line.points3.Count - 2];
             Vector2 curDir = lDir.normalized;
             Debug.DrawLine(line.points3[line.points3.Count - 2], follower.transform.position, Color.red);
 
             // Casts from the last fixed bend toward the follower to detect whether the free
             // segment crosses an obstacle.
-            RaycastHit2D hit = Physics2D.Raycast(line.points3[line.points3.Count - 2], curDir, hintDir, 1 << LayerMask.NameToLayer("Collider"));
+            RaycastHit2D hit = Physics2D.Raycast(line.points3[line.points3.Count - 2], curDir, freeLength, 1 << LayerMask.NameToLayer("Collider"));
 
 
             if (hit.collider == null)
@@ -181,7 +181,7 @@ public class MyDrawing : MonoBehaviour
                     }
                     else
                     {
-                        line.points3[line.points3.Count - 1] = (Vector3)(hit.normal * 0.05f) + (Vector3)hit.point;
+                        line.points3[line.points3.Count - 1] = hit.normal * 0.05f + hit.point;
                     }
                     
                     // A new free end is appended, so the bend becomes fixed.
@@ -190,16 +190,16 @@ public class MyDrawing : MonoBehaviour
             }
             // Texture scrolls one way as the free segment shortens and the other way as it
             // lengthens.
-            if (lastDir > hintDir)
+            if (lastFreeLength > freeLength)
             {
                 line.textureOffset = Time.time * 2 % 1;
             }
-            else if (lastDir < hintDir)
+            else if (lastFreeLength < freeLength)
             {
                 line.textureOffset = -Time.time * 2 % 1;
             }
 
-            lastDir = hintDir;
+            lastFreeLength = freeLength;
         }
         line.points3[line.points3.Count - 1] = follower.position;
         line.Draw3D();
@@ -248,7 +248,7 @@ public class MyDrawing : MonoBehaviour
     }
 
     // 设置成不可绘制
-    public void Sider()
+    public void SetGray()
     {
         // Only the texture is changed here; canDraw is left as it is.
         line.texture = texGray;

@@ -193,7 +193,7 @@ public class MyGameManager : Singleton<MyGameManager>
         points = line.line.points3.ToArray();
         length = line.lineLen;
         origin.SetHead(3);
-        line.Sider();
+        line.SetGray();
     }
 
     /// <summary>

@@ -6,7 +6,8 @@ using PolyNav;
 public delegate void DrawingDelegate();
 /// <summary>
 /// Dragging from the head pulls the follower. The line bends around obstacles using PolyNav paths.
-/// After reaching the end, a new press switches to sending, and holding sends one every ti seconds.
+/// After reaching the end, a new press switches to sending, and holding sends one every goInterval
+/// seconds.
 /// </summary>
 public class PolyNavDrawing : MonoBehaviour
 {
@@ -26,7 +27,7 @@ public class PolyNavDrawing : MonoBehaviour
     }
 
     private bool drawing, canGo;
-    private float ti = 0.1f;
+    private float goInterval = 0.1f;
     private RaycastHit2D hit;
 
     public float lineLen;
@@ -34,9 +35,9 @@ public class PolyNavDrawing : MonoBehaviour
     public event DrawingDelegate StartDraw;
     public event DrawingDelegate StartGoOn;
 
-    private float hintDir;
-    private float lastDir;
-    private List<Vector3> posNomal;
+    private float freeLength;
+    private float lastFreeLength;
+    private List<Vector3> posNormal;
     private List<float> posAngle;
     private Rigidbody2D rig;
     void Start()
@@ -45,17 +46,17 @@ public class PolyNavDrawing : MonoBehaviour
     void SetLine()
     {
         VectorLine.Destroy(ref line);
-        // posNomal runs parallel to points3, holding one direction per point.
-        posNomal = new List<Vector3>();
+        // posNormal runs parallel to points3, holding one direction per point.
+        posNormal = new List<Vector3>();
         line = new VectorLine("Line", new List<Vector3>(), lineTex, Singleton<MyGameInfo>.Instance.lineWidth, LineType.Continuous, Joins.Fill);
         line.layer = 1;
         line.textureScale = 8;
         line.points3.Add(startPoint.position); line.points3.Add(follower.position);
         // The end is set 1 unit toward the camera and 0.1 back along the last segment.
         line.points3[line.points3.Count - 1] = (Vector3)follower.position + Vector3.back + (line.points3[line.points3.Count - 2] - line.points3[line.points3.Count - 1]).normalized * 0.1f;
-        posNomal.Add(Vector3.zero);
-        posNomal.Add(((Vector3)follower.position - startPoint.position).normalized);
-        line.Draw3D(); goTime = ti;
+        posNormal.Add(Vector3.zero);
+        posNormal.Add(((Vector3)follower.position - startPoint.position).normalized);
+        line.Draw3D(); goTime = goInterval;
 
         isEnd = false;
         drawing = false;
@@ -104,8 +105,8 @@ public class PolyNavDrawing : MonoBehaviour
                     canDraw = false;
                     SetLength();
                     MyGameManager.Instance.SetGoInfo();
-                    // goTime starts at ti, so the first one goes out on this same press.
-                    goTime = ti;
+                    // goTime starts at goInterval, so the first one goes out on this same press.
+                    goTime = goInterval;
                 }
             }
         }
@@ -118,7 +119,7 @@ public class PolyNavDrawing : MonoBehaviour
             if (canGo)
             {
                 goTime += Time.deltaTime;
-                if (goTime > ti)
+                if (goTime > goInterval)
                 {
                     goTime = 0;
                     MyGameManager.Instance.GoOne();
@@ -149,7 +150,7 @@ public class PolyNavDrawing : MonoBehaviour
             // Moves speed*dt of the remaining gap. At speed 5 and 60 fps, that is about 8% per
             // frame.
             follower.MovePosition(Vector3.Lerp(follower.transform.position, mousePos, speed * Time.deltaTime));
-            currNomal = (mousePos - follower.position).normalized;
+            currNormal = (mousePos - follower.position).normalized;
         }
         else
         {
@@ -161,28 +162,28 @@ public class PolyNavDrawing : MonoBehaviour
         {
             // Only one FindPath request is in flight at a time. Every callback path clears the
             // flag.
-            if (!isFinging)
+            if (!isFinding)
             {
-                isFinging = true;
+                isFinding = true;
                 polyNav.FindPath(line.points3[line.points3.Count - 2], follower.transform.position, SetPath);
             }
-            hintDir = Vector3.Distance(line.points3[line.points3.Count - 2], follower.transform.position);
+            freeLength = Vector3.Distance(line.points3[line.points3.Count - 2], follower.transform.position);
             // Texture scroll direction shows whether the follower is nearing or leaving the last
             // fixed corner.
-            if (lastDir > hintDir)
+            if (lastFreeLength > freeLength)
             {
                 line.textureOffset = (Time.time * 2) % 1;
             }
-            else if (lastDir < hintDir)
+            else if (lastFreeLength < freeLength)
             {
                 line.textureOffset = -(Time.time * 2) % 1;
             }
-            lastDir = hintDir;
+            lastFreeLength = freeLength;
         }
         line.points3[line.points3.Count - 1] = (Vector3)follower.position + Vector3.back + (line.points3[line.points3.Count - 2] - line.points3[line.points3.Count - 1]).normalized * 0.1f;
         line.Draw3D();
     }
-    private Vector3 currNomal;
+    private Vector3 currNormal;
     private float currAngle;
     bool IsBack()
     {
@@ -201,7 +202,7 @@ public class PolyNavDrawing : MonoBehaviour
     {
         if (path == null || path.Length == 0)
         {
-            isFinging = false;
+            isFinding = false;
             return;
         }
         // Two points means no obstacle between them. The callback then checks whether the corner
@@ -211,7 +212,7 @@ public class PolyNavDrawing : MonoBehaviour
             if (line.points3.Count > 2)
                 polyNav.FindPath(line.points3[line.points3.Count - 3], follower.transform.position, SetPath2);
             else
-                isFinging = false;
+                isFinding = false;
             return;
         }
         // path[0] is the fixed corner. path[1] replaces the moving end and the rest are appended.
@@ -220,35 +221,35 @@ public class PolyNavDrawing : MonoBehaviour
             if (i == 1)
             {
                 line.points3[line.points3.Count - 1] = path[i];
-                posNomal[line.points3.Count - 1] = currNomal;
+                posNormal[line.points3.Count - 1] = currNormal;
             }
             else
             {
                 line.points3.Add(path[i]);
-                posNomal.Add(currNomal);
+                posNormal.Add(currNormal);
             }
         }
-        isFinging = false;
+        isFinding = false;
     }
 
-    private bool isFinging;
+    private bool isFinding;
     private float fangx;
     public void SetPath2(Vector2[] path)
     {
         if (path == null || path.Length < 2)
-        { isFinging = false; return; }
+        { isFinding = false; return; }
         // A straight path from the earlier corner, plus a turn of more than 90° from that corner's
         // direction, means the player drew back, so the corner is removed.
         if (path.Length == 2)
         {
             var index = line.points3.LastIndexOf(line.points3[line.points3.Count - 2]);
-            if (Vector3.Angle(currNomal, posNomal[index]) > 90)
+            if (Vector3.Angle(currNormal, posNormal[index]) > 90)
             {
                 line.points3.RemoveAt(index);
-                posNomal.RemoveAt(index);
+                posNormal.RemoveAt(index);
             }
         }
-        isFinging = false;
+        isFinding = false;
     }
 
 
@@ -289,7 +290,7 @@ public class PolyNavDrawing : MonoBehaviour
         line.texture = lineTex;
     }
 
-    public void Sider()
+    public void SetGray()
     {
         line.texture = texGray;
     }
