@@ -28,9 +28,9 @@ public class ExitView : UiBase
     protected override void OnShown()
     {
         base.OnShown();
-        HintAD();
+        HideAD();
     }
-    void HintAD()
+    void HideAD()
     {
         
         Util.Singleton<AdControl>.Instance.HideMessageAd();

@@ -20,7 +20,7 @@ public class FaildView : UiBase
         // The revive runs only from the rewarded video callback; closing the video does nothing.
         Util.Singleton<AdControl>.Instance.ShowRwAd("level_fail_video", () => {
             Singleton<MyGameManager>.Instance.Resurgence();
-            Hind();
+            Close();
 
         });
         
@@ -28,13 +28,13 @@ public class FaildView : UiBase
     void OnAgain()
     {
         Singleton<MyGameManager>.Instance.ReStart();
-        Hind();
+        Close();
     }
 
-    void Hind()
+    void Close()
     {
         HideImmediately();
-        HintAD();
+        HideAD();
     }
     protected override void OnShown()
     {
@@ -47,10 +47,10 @@ public class FaildView : UiBase
     }
     void ShowAD()
     {
-        // Shown on open and hidden on every close path through Hind.
+        // Shown on open and hidden on every close path through Close.
         Util.Singleton<AdControl>.Instance.ShowMessageAd();
     }
-    void HintAD()
+    void HideAD()
     {
 
         Util.Singleton<AdControl>.Instance.HideMessageAd();

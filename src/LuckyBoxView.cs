@@ -97,7 +97,7 @@ public class LuckyBoxView : UiBase
             MyGameInfo.Instance.boxKey = 3;
             UiObjs["addKey"].asGroup.visible = false;
             UiObjs["key"].asGroup.visible = true;
-            HintItemVideo();
+            HideItemVideo();
             Refresh();
         });
     }
@@ -114,7 +114,7 @@ public class LuckyBoxView : UiBase
             MyGameInfo.Instance.boxKey += 2;
             UiObjs["addKey"].asGroup.visible = false;
             UiObjs["key"].asGroup.visible = openNum < 9;
-            HintItemVideo();
+            HideItemVideo();
             Refresh();
         });
 
@@ -209,7 +209,7 @@ public class LuckyBoxView : UiBase
     }
 
 
-    void HintItemVideo()
+    void HideItemVideo()
     {
         for (int i = 0; i < 9; i++)
         {

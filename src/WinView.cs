@@ -34,7 +34,7 @@ public class WinView : UiBase
     void OnNext()
     {
         Singleton<MyGameManager>.Instance.NextLevel();
-        Hind();
+        Close();
     }
     /// <summary>
     /// Diamonds awarded this level; set in OnShown and reused by the tenfold offer.
@@ -50,12 +50,12 @@ public class WinView : UiBase
             OnNext();
         }, null, null);
     }
-    private void Hind()
+    private void Close()
     {
         // wrapper is created in OnShown, so this assumes the screen was shown first.
         GameObject.Destroy(wrapper.gameObject);
         HideImmediately();
-        HintAD();
+        HideAD();
     }
     GoWrapper wrapper;
     protected override void OnShown()
@@ -81,12 +81,12 @@ public class WinView : UiBase
 
         GGraph holder = UiObjs["holder"].asGraph;
 
-        Transform skin = pool.Spawn("effect_shengli", holder.position, Quaternion.identity);
-        skin.localScale = new Vector3(50, 50,0);
+        Transform effect = pool.Spawn("effect_shengli", holder.position, Quaternion.identity);
+        effect.localScale = new Vector3(50, 50,0);
         // Returns the effect to the pool after 0.5 s; the wrapper keeps only its GameObject.
-        pool.Despawn(skin, 0.5f, pool.transform);
-        skin.localPosition = new Vector3(0, 0, 0);
-        wrapper = new GoWrapper(skin.gameObject);
+        pool.Despawn(effect, 0.5f, pool.transform);
+        effect.localPosition = new Vector3(0, 0, 0);
+        wrapper = new GoWrapper(effect.gameObject);
         holder.SetNativeObject(wrapper);
 
         // UnlockSkin is the first unowned skin index. 12-17 adds 8, 6-11 adds 15, 1-5 adds 30, and
@@ -119,12 +119,12 @@ public class WinView : UiBase
                     Singleton<MyGameInfo>.Instance.currSkinProgress -= 100;
                     UiObjs["progressSkin"].asProgress.value = 0f;
                     Singleton<UiManager>.Instance.ShowWind("SkinUnlockView");
-                    HintAD();
+                    HideAD();
                 }
                 else if (Singleton<MyGameInfo>.Instance.boxKey>=3)
                 {
                     Singleton<UiManager>.Instance.ShowWind("LuckyBoxView");
-                    HintAD();
+                    HideAD();
                 }
             });
         }
@@ -134,7 +134,7 @@ public class WinView : UiBase
                 if (Singleton<MyGameInfo>.Instance.boxKey>=3)
                 {
                     Singleton<UiManager>.Instance.ShowWind("LuckyBoxView");
-                    HintAD();
+                    HideAD();
                 }
             });
         }
@@ -163,7 +163,7 @@ public class WinView : UiBase
     {
         Util.Singleton<AdControl>.Instance.ShowMessageAd("Msg", 0, 0, null, null, null);
     }
-    void HintAD()
+    void HideAD()
     {
         Util.Singleton<AdControl>.Instance.HideMessageAd();
     }
