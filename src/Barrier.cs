@@ -18,7 +18,7 @@ public class Barrier : MonoBehaviour
 
     float radius;  //半径
     bool isPoly;   //此对象是多边形
-    bool isCircl;  //此对象是圆形
+    bool isCircle; //此对象是圆形
     bool isHit;    //鼠标点在此对象
 
     Vector2 hitP;     //绳子的起点
@@ -39,7 +39,7 @@ public class Barrier : MonoBehaviour
             // Only the x scale is used, so the circle is assumed uniformly scaled; the extra 0.05
             // keeps tangent points just outside the collider.
             radius = CircleCol.radius * transform.localScale.x + 0.05f;
-            isCircl = true;
+            isCircle = true;
         }
 
         if (form == Form.polygon)
@@ -64,35 +64,35 @@ public class Barrier : MonoBehaviour
     }
 
 
-    //返回碰撞点p2，外壁切点p1，法向量nom关联的点
-    public Vector2 GetPoint(Vector2 p, Vector2 p2, Vector2 nom)
+    //返回碰撞点p2，外壁切点p1，法向量normal关联的点
+    public Vector2 GetPoint(Vector2 p, Vector2 p2, Vector2 normal)
     {
         if (isPoly)
         {
             //如果是多边形，找到与碰撞点相邻最近的顶点
-            float max = 10f;
-            // max starts at 10, so vertices 10 or more units from p are never picked and vertex 0
+            float min = 10f;
+            // min starts at 10, so vertices 10 or more units from p are never picked and vertex 0
             // is the fallback.
             int index = 0;
 
             for (int i = 0; i < points.Length; i++)
             {
                 float distance = Vector2.Distance((Vector2)(transform.rotation * points[i]) + (Vector2)transform.position, p);
-                if (max > distance)
+                if (min > distance)
                 {
-                    max = distance;
+                    min = distance;
                     index = i;
                 }
             }
 
             //获得顶点，并加上法向量方向的修正量
-            Vector2 point = (Vector2)(transform.rotation * points[index]) + (Vector2)transform.position + nom * 0.05f;
+            Vector2 point = (Vector2)(transform.rotation * points[index]) + (Vector2)transform.position + normal * 0.05f;
 
             hitP = p2;
             rightTangent = point;
             return point;
         }
-        else if (isCircl)
+        else if (isCircle)
         {
             //如果是圆形，以目标对象坐标为圆心，半径为radius作圆
             //求出从p2引向该圆的两个切点
@@ -105,9 +105,9 @@ public class Barrier : MonoBehaviour
             leftTangent = transform.position + Quaternion.Euler(0, 0, -angle) * v2;
 
             //选择一个与碰撞点最近的切点返回
-            float distanceL = Vector2.Distance(rightTangent, p);
-            float distanceR = Vector2.Distance(leftTangent, p);
-            if (distanceL > distanceR)
+            float distanceR = Vector2.Distance(rightTangent, p);
+            float distanceL = Vector2.Distance(leftTangent, p);
+            if (distanceR > distanceL)
             {
                 return leftTangent;
             }

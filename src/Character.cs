@@ -58,15 +58,15 @@ public class Character : MonoBehaviour
     }
 
     //开始过河
-    public void GoHome(Vector3[] path, float len, Vector3 star)
+    public void GoHome(Vector3[] path, float len, Vector3 start)
     {
 
         //如果开始点与路径起点不相同，则将路径切割去掉已经走过的路程，再重新计算长度
-        if (star != path[0])
+        if (start != path[0])
         {
-            // If star lies within 0.5 units of no segment, the walk is abandoned and the collider
+            // If start lies within 0.5 units of no segment, the walk is abandoned and the collider
             // stays off.
-            path = GetPath(path, star);
+            path = GetPath(path, start);
             if (path == null)
             {
                 Debug.Log("未找到路径点");

@@ -27,13 +27,13 @@ public class Home : MonoBehaviour
     /// <summary>
     /// Count of figures placed so far; it drives the grid slot in AddMen and only resets in Start.
     /// </summary>
-    private int i;
+    private int menCount;
     private PathologicalGames.SpawnPool pool;
     private Transform pref;
 
     private void Start()
     {
-        i = 0;
+        menCount = 0;
         // Hint starts hidden and is scaled up only while the drawn head is inside the goal.
         hint.localScale = new Vector3(0, 0);
     }
@@ -56,19 +56,19 @@ public class Home : MonoBehaviour
         }
     }
 
-    public void Hint()
+    public void HideHint()
     {
         hint.DOScale(0, 0.3f);
     }
 
     public void AddMen(Transform t)
     {
-        // Rows of ten: i % 10 picks the column, i / 10 the row. Each row shifts 0.05 right and up
-        // and 0.01 in depth. Example: i = 23 gives column 3, row 2.
-        t.localPosition = new Vector3(transform.parent.position.x + i % 10 * offset - initialOffset + Mathf.Floor(i / 10) * 0.05f, transform.parent.position.y + Mathf.Floor(i / 10) * 0.05f + 0.05f, Mathf.Floor(i / 10) * 0.01f);
+        // Rows of ten: menCount % 10 picks the column, menCount / 10 the row. Each row shifts 0.05
+        // right and up and 0.01 in depth. Example: menCount = 23 gives column 3, row 2.
+        t.localPosition = new Vector3(transform.parent.position.x + menCount % 10 * offset - initialOffset + Mathf.Floor(menCount / 10) * 0.05f, transform.parent.position.y + Mathf.Floor(menCount / 10) * 0.05f + 0.05f, Mathf.Floor(menCount / 10) * 0.01f);
         t.localEulerAngles = Vector3.zero;
 
-        i++;
+        menCount++;
 
         // Collider is turned off so figures parked at home no longer trigger hazards or the line.
         t.GetComponent<BoxCollider2D>().enabled = false;

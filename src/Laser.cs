@@ -39,18 +39,18 @@ public class Laser : MonoBehaviour
     public float angle;
 
     private PathologicalGames.SpawnPool pool;
-    private Transform e; // 特效
+    private Transform effect; // 特效
 
     private float curIntervalTime;
 
-    private bool canShit;
+    private bool canShoot;
 
     void Start()
     {
         lastHitPoint = Vector2.zero;
 
         pool = PathologicalGames.PoolManager.Pools["obj"];
-        canShit = false;
+        canShoot = false;
 
         if (type == LaserType.continuous)
         {
@@ -69,8 +69,8 @@ public class Laser : MonoBehaviour
             // The beam's initial end sits 50 times the emitter direction away and is later clipped
             // by the raycast.
             line.points3.Add(point.position + dir * 50);
-            e = pool.Spawn("effect_jiguangjianshe", point.position, point.rotation);
-            e.position = point.position + dir * 50;
+            effect = pool.Spawn("effect_jiguangjianshe", point.position, point.rotation);
+            effect.position = point.position + dir * 50;
         }
 
 
@@ -82,18 +82,18 @@ public class Laser : MonoBehaviour
         }
 
         // Nothing fires until delay seconds have passed.
-        StartCoroutine(Dadly());
+        StartCoroutine(Delay());
     }
 
-    private IEnumerator Dadly()
+    private IEnumerator Delay()
     {
         yield return new WaitForSeconds(delay);
-        canShit = true;
+        canShoot = true;
     }
 
     void Update()
     {
-        if (!canShit)
+        if (!canShoot)
             return;
 
 
@@ -110,12 +110,12 @@ public class Laser : MonoBehaviour
                     if (line.rectTransform.gameObject.activeSelf)
                     {
                         line.rectTransform.gameObject.SetActive(false);
-                        e.gameObject.SetActive(false);
+                        effect.gameObject.SetActive(false);
                     }
                     else
                     {
                         line.rectTransform.gameObject.SetActive(true);
-                        e.gameObject.SetActive(true);
+                        effect.gameObject.SetActive(true);
                     }
 
                     curIntervalTime = 0;
@@ -134,14 +134,14 @@ public class Laser : MonoBehaviour
             {
                 lastHitPoint = hit.point;
                 line.points3[line.points3.Count - 1] = hit.point;
-                e.transform.position = hit.point;
+                effect.transform.position = hit.point;
             }
             else
             {
                 // With no hit, the end returns to the far point so the beam is not left at a stale
                 // length.
                 line.points3[line.points3.Count - 1] = point.position + dir * 50;
-                e.transform.position = point.position + dir * 50;
+                effect.transform.position = point.position + dir * 50;
             }
             // The start is refreshed too because the emitter may be rotating.
             line.points3[line.points3.Count - 2] = point.position;

@@ -12,7 +12,7 @@ public class OneLaser : MonoBehaviour
     private float laserSpeed;
     private Vector2 lastHitPoint;
     private VectorLine line;
-    private Vector3 dic;
+    private Vector3 dir;
     private bool isHit;
     private PathologicalGames.SpawnPool pool;
     private Vector3 pos;
@@ -27,12 +27,12 @@ public class OneLaser : MonoBehaviour
 
     public void Show(float l,float speed,Vector3 d)
     {
-        laserLong = l; laserSpeed = speed; dic = d;
+        laserLong = l; laserSpeed = speed; dir = d;
         isHit = false;
         lastHitPoint = Vector2.zero;
         // Free flight covers 20 times d in 20/speed seconds. For example, speed 4 gives 5 s, or 20
         // units if d is unit length.
-        tween = transform.DOMove(transform.position + dic * 20, 20 / laserSpeed).SetEase(Ease.Linear).OnComplete(() =>
+        tween = transform.DOMove(transform.position + dir * 20, 20 / laserSpeed).SetEase(Ease.Linear).OnComplete(() =>
           {
               if(gameObject.activeSelf)
                   pool.Despawn(transform);
@@ -43,7 +43,7 @@ public class OneLaser : MonoBehaviour
         line.layer = 12;
         line.collider = true;
         line.points3.Add(transform.position);
-        line.points3.Add(transform.position + dic * laserLong);
+        line.points3.Add(transform.position + dir * laserLong);
         line.Draw3D();
     }
 
@@ -55,7 +55,7 @@ public class OneLaser : MonoBehaviour
         pos = transform.position;
         rot = transform.eulerAngles;
         // The ray only reaches half the beam length ahead of the tail.
-        RaycastHit2D hit = Physics2D.Raycast(transform.position, dic, laserLong / 2, 1 << LayerMask.NameToLayer("Collider"));
+        RaycastHit2D hit = Physics2D.Raycast(transform.position, dir, laserLong / 2, 1 << LayerMask.NameToLayer("Collider"));
         if (hit.collider != null && hit.point != lastHitPoint)
         {
             lastHitPoint = hit.point;
@@ -82,7 +82,7 @@ public class OneLaser : MonoBehaviour
             // Once hit, the head stays pinned at the last hit point while the tail moves, so the
             // beam shortens.
             if(!isHit)
-                line.points3[line.points3.Count - 1] = transform.position + dic * laserLong;
+                line.points3[line.points3.Count - 1] = transform.position + dir * laserLong;
         }
         // The line has two points, so Count-2 is the tail.
         line.points3[line.points3.Count - 2] = transform.position;

@@ -9,10 +9,10 @@ public class Shake
         {
             // Vibration pattern: no delay, then shakeTime (default 100); -1 is passed as the repeat
             // argument.
-            long[] objs = { 0, shakeTime };
+            long[] pattern = { 0, shakeTime };
             using (AndroidJavaObject instance = jc.CallStatic<AndroidJavaObject>("GetInstance", objName))
             {
-                instance.Call("SetVibrator", objs,-1);
+                instance.Call("SetVibrator", pattern,-1);
             }
         }
     }
