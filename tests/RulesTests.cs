@@ -22,7 +22,7 @@ public class RulesTests : GameTest
 
     // MyGameInfo: boxKey is clamped to 0..3; IsUnlocked is false past MaxLevel even with a lock key.
     [Fact]
-    public void Rule_BoxKeyClampAndIsLockPastMaxLevel()
+    public void Rule_BoxKeyClampAndIsUnlockedPastMaxLevel()
     {
         Info.OnInit();
         Info.boxKey = 5;
